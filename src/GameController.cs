@@ -281,6 +281,7 @@ public class GameController : MonoBehaviour
                 stage = 0;
                 roundList = GameParams.round1;
                 CarParams.MAX_SPEED += 1;
+                round++;
             }
 
             GameParams.S = 0;

@@ -80,7 +80,7 @@ public class GameParams
 
 	/// <summary>
 	/// Each value is only overwritten when its key exists, so a first run keeps the field defaults.
-	/// Appends to fbList rather than replacing it, so calling it twice duplicates the saved ids.
+	/// Replaces fbList, so loading again (each time the home level starts) keeps one copy of the ids.
 	/// </summary>
 	public static void GetSaveData(){
 		
@@ -101,6 +101,7 @@ public class GameParams
 			string fb = PlayerPrefs.GetString(FB_KEY);
 			// An empty saved string splits into one empty entry, so fbList then holds "".
 			string[] fbArr=fb.Split (new string[]{"|"}, StringSplitOptions.None);
+			fbList.Clear();
 			fbList.AddRange(fbArr);
 		}
 		if(PlayerPrefs.HasKey(EXPIRE_KEY)){
