@@ -53,8 +53,10 @@ public abstract class Play : IDisposable
         GameParams.round1 = round1;
         CarParams.MAX_SPEED = 18;
         Time.timeScale = 1;
+        Input.acceleration = Vector3.zero;
         Engine.quitRequested = false;
         FB.Logout();
+        typeof(FB).GetProperty("IsInitialized").SetValue(null, false);
         Program.Start();
     }
 
@@ -116,20 +118,17 @@ public abstract class Play : IDisposable
         return car;
     }
 
-    /// <summary>Runs the seconds and lists the names of the objects made meanwhile, in order.</summary>
-    protected static List<string> SpawnedDuring(float seconds)
+    /// <summary>Runs the seconds and lists the objects made meanwhile, in order.</summary>
+    protected static List<GameObject> SpawnedDuring(float seconds)
     {
         var seen = new HashSet<GameObject>(Engine.Objects);
-        var names = new List<string>();
+        var made = new List<GameObject>();
         for (float t = 0; t < seconds; t += 1f / 30)
         {
             Run("wait 0.03");
-            foreach (GameObject o in Engine.Objects.Where(o => seen.Add(o)))
-            {
-                names.Add(o.name);
-            }
+            made.AddRange(Engine.Objects.Where(o => seen.Add(o)));
         }
-        return names;
+        return made;
     }
 
     /// <summary>Ends the run by fuel: the game-over layer is shown.</summary>
