@@ -1,6 +1,5 @@
 // Stand-in for the SimpleJSON library, which NuGet does not serve: a small replacement on
 // System.Text.Json with the members the game calls.
-using System.Linq;
 using System.Text.Json;
 
 namespace SimpleJSON
@@ -46,15 +45,7 @@ namespace SimpleJSON
 
         public int Count
         {
-            get
-            {
-                switch (element?.ValueKind)
-                {
-                    case JsonValueKind.Array: return element.Value.GetArrayLength();
-                    case JsonValueKind.Object: return element.Value.EnumerateObject().Count();
-                    default: return 0;
-                }
-            }
+            get { return element?.ValueKind == JsonValueKind.Array ? element.Value.GetArrayLength() : 0; }
         }
 
         public string Value

@@ -304,7 +304,6 @@ namespace UnityEngine
                 o.destroyed = true;
                 objects.Remove(o);
             }
-            coroutines.RemoveAll(c => c.owner.IsGone);
             if (Application.pendingLevel != null)
             {
                 Application.FinishLoad();
