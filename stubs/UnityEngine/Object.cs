@@ -35,7 +35,7 @@ namespace UnityEngine
 
         public override bool Equals(object other)
         {
-            return other is Object o ? this == o : other == null && IsGone;
+            return ReferenceEquals(this, other) || (other == null && IsGone);
         }
 
         public override int GetHashCode()
