@@ -11,7 +11,7 @@ namespace UnityEngine
     {
         public Vector2 size = new Vector2(1, 1);
 
-        internal bool Live { get { return enabled && !IsGone && gameObject.inLevel && gameObject.activeInHierarchy; } }
+        internal bool Live { get { return enabled && gameObject.activeInHierarchy; } }
 
         internal bool Holds(Vector2 point)
         {
