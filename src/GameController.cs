@@ -692,12 +692,13 @@ public class GameController : MonoBehaviour
         }
 
         // The warning sound stops whenever time is frozen, so it does not play over the pause or
-        // game-over screen.
+        // game-over screen, and the timer goes back to white; both start again if fuel is still low.
         if (Time.timeScale == 0)
         {
             if (petrolLowSound.isPlaying)
             {
                 petrolLowSound.Stop();
+                timeText.GetComponent<TextMesh>().color = Color.white;
             }
         }
         else if (GameParams.seconds > 0 && GameParams.seconds < 10)

@@ -99,8 +99,8 @@ public class GameParams
 		}
 		if(PlayerPrefs.HasKey(FB_KEY)){
 			string fb = PlayerPrefs.GetString(FB_KEY);
-			// An empty saved string splits into one empty entry, so fbList then holds "".
-			string[] fbArr=fb.Split (new string[]{"|"}, StringSplitOptions.None);
+			// An empty saved string (no friends) gives an empty list, not one blank id.
+			string[] fbArr=fb.Split (new string[]{"|"}, StringSplitOptions.RemoveEmptyEntries);
 			fbList.Clear();
 			fbList.AddRange(fbArr);
 		}
