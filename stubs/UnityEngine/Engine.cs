@@ -281,7 +281,7 @@ namespace UnityEngine
             }
             foreach (MonoBehaviour b in Behaviours())
             {
-                if (!b.IsGone && b.gameObject.activeInHierarchy)
+                if (b.gameObject.activeInHierarchy)
                 {
                     b.Call("Update");
                 }
@@ -339,7 +339,7 @@ namespace UnityEngine
         {
             foreach (MonoBehaviour b in target.components.OfType<MonoBehaviour>().ToList())
             {
-                if (!b.IsGone && target.activeInHierarchy)
+                if (target.activeInHierarchy)
                 {
                     b.Call("OnTriggerEnter2D", other);
                 }
