@@ -992,12 +992,10 @@ public class GameController : MonoBehaviour
     
     private void InviteFacebook()
     {
-        List<object> l = new List<object>();
-        l.Add("app_non_users");
         FB.AppRequest(
             "Play game NES Road Fighter",
             null,
-            l,
+            new List<object>() { "app_non_users" },
             GameParams.fbList.ToArray(),
             15,
             string.Empty,
@@ -1019,22 +1017,22 @@ public class GameController : MonoBehaviour
             JSONNode responseObject = ProcessDataFromServer(result.Text);
             if (responseObject != null)
             {
-                JSONNode json = responseObject["error"];
+                JSONNode errorResponse = responseObject["error"];
 
                 // A reply with an "error" key counts as a failed invite, even though the SDK
                 // reported no error.
-                if (json != null)
+                if (errorResponse != null)
                 {
                     ToastFailed("Facebook invite failed!");
                 }
                 else
                 {
-                    JSONArray arr = responseObject["to"].AsArray;
+                    JSONArray datas = responseObject["to"].AsArray;
                     // An empty or missing "to" array means the dialog closed without anyone being
                     // picked, so it is treated as cancelled.
-                    if (arr.Count > 0)
+                    if (datas.Count > 0)
                     {
-                        int a = 0;
+                        int numNewInvites = 0;
                         List<string> newUserList = new List<string>();
                         for (int k = 0; k < GameParams.fbList.Count; k++)
                         {
@@ -1043,24 +1041,24 @@ public class GameController : MonoBehaviour
 
                         // Only ids not already in the stored list or earlier in this response
                         // count toward coins. Re-inviting someone who is remembered pays nothing.
-                        for (int k = 0; k < arr.Count; k++)
+                        for (int k = 0; k < datas.Count; k++)
                         {
-                            string s = arr[k].Value.Trim();
-                            if (!newUserList.Contains(s))
+                            string invitedId = datas[k].Value.Trim();
+                            if (!newUserList.Contains(invitedId))
                             {
-                                a++;
-                                newUserList.Add(s);
+                                numNewInvites++;
+                                newUserList.Add(invitedId);
                             }
                         }
 
-                        if (a > 0)
+                        if (numNewInvites > 0)
                         {
                             // Coins are paid per newly counted friend. With COINS_PER_FRIEND of 2
                             // and 3 new ids, this adds 6.
-                            int c = a * GameParams.COINS_PER_FRIEND;
-                            ToastSuccess("" + a + " new users invited. " + c + " coins added!");
+                            int coinResult = numNewInvites * GameParams.COINS_PER_FRIEND;
+                            ToastSuccess("" + numNewInvites + " new users invited. " + coinResult + " coins added!");
 
-                            GameParams.coin += c;
+                            GameParams.coin += coinResult;
                             totalCoinText.GetComponent<TextMesh>().text = "" + GameParams.coin;
 
                             // The full list fits, so it is stored whole. The stored list is the
@@ -1077,14 +1075,14 @@ public class GameController : MonoBehaviour
                                 // Keeps only the newest EXCLUDE_SIZE_LIST ids, in their original
                                 // order: k=1 copies the last entry into the last slot. With a
                                 // limit of 3 and list [a,b,c,d,e], the result is [c,d,e].
-                                string[] ss = new string[GameParams.EXCLUDE_SIZE_LIST];
+                                string[] fbArray = new string[GameParams.EXCLUDE_SIZE_LIST];
                                 for (int k = 1; k <= GameParams.EXCLUDE_SIZE_LIST; k++)
                                 {
-                                    ss[GameParams.EXCLUDE_SIZE_LIST - k] = newUserList[newUserList.Count - k];
+                                    fbArray[GameParams.EXCLUDE_SIZE_LIST - k] = newUserList[newUserList.Count - k];
                                 }
 
                                 GameParams.fbList.Clear();
-                                GameParams.fbList.AddRange(ss);
+                                GameParams.fbList.AddRange(fbArray);
                             }
 
                             // Sets the expiry time to now plus CACHED_TIME. It is saved together
