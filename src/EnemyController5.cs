@@ -38,12 +38,13 @@ public class EnemyController5 : EnemyController1 {
                         // car, even if it stays inside the trigger zone.
                         hasMoveLeftRight = true;
                         
-                        Vector3 va = _gameController.TargetDistanceMove (this.transform.localPosition.x);
-                        // Offset x plus va.x is clamped to [va.y, va.z]. For example, x=1,
-                        // va=(2,-3,2) gives min(3,2)=2.
-                        float target = Mathf.Clamp(this.transform.localPosition.x + va.x,
-                                                         va.y,
-                                                          va.z);
+                        Vector3 distanceAndRange = _gameController.TargetDistanceMove (this.transform.localPosition.x);
+                        // Offset x plus distanceAndRange.x is clamped to [distanceAndRange.y,
+                        // distanceAndRange.z]. For example, x=1, distanceAndRange=(2,-3,2) gives
+                        // min(3,2)=2.
+                        float target = Mathf.Clamp(this.transform.localPosition.x + distanceAndRange.x,
+                                                         distanceAndRange.y,
+                                                          distanceAndRange.z);
                         StartCoroutine(MoveLeftRight(target));
                     }
                 }
@@ -61,8 +62,8 @@ public class EnemyController5 : EnemyController1 {
         float time = Time.time;
         // An impact stops the move where it is and leaves x unsnapped.
         while(Time.time<time + overTime && inImpact == false){
-            float _x = Mathf.Lerp(startX, target, (Time.time - time) / overTime);
-            this.transform.localPosition = new Vector3(_x, this.transform.localPosition.y, this.transform.localPosition.z);
+            float x = Mathf.Lerp(startX, target, (Time.time - time) / overTime);
+            this.transform.localPosition = new Vector3(x, this.transform.localPosition.y, this.transform.localPosition.z);
             
             yield return null;
         }

@@ -32,23 +32,23 @@ public class EnemyController6 : EnemyController1 {
                     if (this.transform.localPosition.y <= _player.transform.localPosition.y + 3.8f) {
                         hasMoveLeftRight = true;
                         
-                        // Steer toward the player's side. The car moves right by va.x when it is
-                        // left of the player, and left by va.x otherwise.
+                        // Steer toward the player's side. The car moves right by distanceAndRange.x
+                        // when it is left of the player, and left by distanceAndRange.x otherwise.
                         if(this.transform.localPosition.x < _player.transform.localPosition.x){
-                            Vector3 va = _gameController.DistanceAndRange (this.transform.localPosition.x);
-                            // va.z caps the rightward move, so the car never moves past that
-                            // bound.
-                            float target = Mathf.Min(this.transform.localPosition.x + va.x,
-                                                          va.z);
+                            Vector3 distanceAndRange = _gameController.DistanceAndRange (this.transform.localPosition.x);
+                            // distanceAndRange.z caps the rightward move, so the car never moves past
+                            // that bound.
+                            float target = Mathf.Min(this.transform.localPosition.x + distanceAndRange.x,
+                                                          distanceAndRange.z);
                             StartCoroutine(MoveLeftRight(target));
                         }
                         else
                         {
-                            Vector3 va = _gameController.DistanceAndRange (this.transform.localPosition.x);
-                            // va.y floors the leftward move. For example, x=1, va.x=2, va.y=-1
-                            // gives max(-1,-1)=-1.
-                            float target = Mathf.Max(this.transform.localPosition.x - va.x,
-                                                          va.y);
+                            Vector3 distanceAndRange = _gameController.DistanceAndRange (this.transform.localPosition.x);
+                            // distanceAndRange.y floors the leftward move. For example, x=1,
+                            // distanceAndRange.x=2, distanceAndRange.y=-1 gives max(-1,-1)=-1.
+                            float target = Mathf.Max(this.transform.localPosition.x - distanceAndRange.x,
+                                                          distanceAndRange.y);
                             StartCoroutine(MoveLeftRight(target));
                         }
                     }
@@ -65,8 +65,8 @@ public class EnemyController6 : EnemyController1 {
         
         float time = Time.time;
         while(Time.time<time + overTime && inImpact == false){
-            float _x = Mathf.Lerp(startX, target, (Time.time - time) / overTime);
-            this.transform.localPosition = new Vector3(_x, this.transform.localPosition.y, this.transform.localPosition.z);
+            float x = Mathf.Lerp(startX, target, (Time.time - time) / overTime);
+            this.transform.localPosition = new Vector3(x, this.transform.localPosition.y, this.transform.localPosition.z);
             
             yield return null;
         }
