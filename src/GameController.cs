@@ -97,12 +97,12 @@ public class GameController : MonoBehaviour
 
         // The order of the AudioSource components on this object matters: boom, low fuel, pass
         // round, game over, click.
-        AudioSource[] as1 = this.GetComponents<AudioSource>();
-        boomSound = as1[0];
-        petrolLowSound = as1[1];
-        passRoundSound = as1[2];
-        gameoverSound = as1[3];
-        clickSound = as1[4];
+        AudioSource[] sounds = this.GetComponents<AudioSource>();
+        boomSound = sounds[0];
+        petrolLowSound = sounds[1];
+        passRoundSound = sounds[2];
+        gameoverSound = sounds[3];
+        clickSound = sounds[4];
 
         this.roundList = GameParams.round0;
         this.roundParams = roundList[0];
@@ -422,7 +422,7 @@ public class GameController : MonoBehaviour
             {
                 // For a normal stage, the same two sections are recycled: the head is moved above
                 // the tail and their roles swap.
-                maphead.gameObject.transform.localPosition = new Vector3(maphead.transform.localPosition.x, maptail.transform.localPosition.y + GameParams.Y_DISTANCE, maphead.transform.localPosition.z);
+                maphead.transform.localPosition = new Vector3(maphead.transform.localPosition.x, maptail.transform.localPosition.y + GameParams.Y_DISTANCE, maphead.transform.localPosition.z);
                 SwapHeadTail();
             }
         }
@@ -870,7 +870,7 @@ public class GameController : MonoBehaviour
             this.scoreText.GetComponent<TextMesh>().text = GameParams.score.ToString("D6");
             this.bestText.GetComponent<TextMesh>().text = GameParams.bestScore.ToString("D6");
             // Shows the same price that OnSaveMeClick will charge, 5 * (saveMeCount + 1).
-            saveMeCoinText.GetComponent<TextMesh>().text = "" + (((saveMeCount * 5) + 5));
+            saveMeCoinText.GetComponent<TextMesh>().text = "" + (saveMeCount * 5 + 5);
         }
 
         // The exit button moved above, so its new rest position is recorded here. Otherwise the

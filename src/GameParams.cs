@@ -138,8 +138,7 @@ public class GameParams
 	/// as two.
 	/// </summary>
 	public static void SaveFbList(){
-		string fbs="";
-		fbs=string.Join("|",fbList.ToArray());
+		string fbs=string.Join("|",fbList.ToArray());
 		Debug.Log (fbs);
 		PlayerPrefs.SetString(FB_KEY,fbs);
 		PlayerPrefs.Save();

@@ -323,8 +323,7 @@ public class HomeController : MonoBehaviour
     }
 
 	private void UpdateSoundBt(){
-		Sprite temp = (GameParams.sound) ? (soundOn) : (soundOff);
-		soundBt.GetComponent<SpriteRenderer>().sprite = temp;
+		soundBt.GetComponent<SpriteRenderer>().sprite = (GameParams.sound) ? (soundOn) : (soundOff);
 	}
 	private void UpdateControlTypeBt(){
 		if (GameParams.controlType==GameParams.TOUCH) {
